@@ -1,0 +1,11 @@
+namespace Jam.ItGrows
+{
+    /// <summary>
+    /// Anything that can take damage and report whether it is still alive.
+    /// </summary>
+    public interface IDamageable
+    {
+        bool IsAlive { get; }
+        void TakeDamage(int amount);
+    }
+}
