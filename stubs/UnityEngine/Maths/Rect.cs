@@ -1,0 +1,32 @@
+// Stand-in for Unity's Rect: a plain rectangle given by position and size.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Rect
+    {
+        public Rect(float x, float y, float width, float height)
+        {
+            this.x = x;
+            this.y = y;
+            this.width = width;
+            this.height = height;
+        }
+
+        public float x { get; set; }
+        public float y { get; set; }
+        public float width { get; set; }
+        public float height { get; set; }
+
+        public Vector2 size
+        {
+            get => new Vector2(width, height);
+            set
+            {
+                width = value.x;
+                height = value.y;
+            }
+        }
+    }
+}
