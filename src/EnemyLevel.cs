@@ -10,5 +10,10 @@ namespace Jam.ItGrows
         [SerializeField, Min(1)] private int _level = 1;
 
         public int Level => _level;
+
+        public void SetLevel(int level)
+        {
+            _level = level;
+        }
     }
 }
