@@ -97,10 +97,12 @@ namespace UnityEngine
                 {
                     more = top.MoveNext();
                 }
-                catch
+                catch (Exception e)
                 {
+                    // As in Unity, a failing coroutine is logged and ended.
                     _done = true;
-                    throw;
+                    Debug.LogError(e);
+                    return;
                 }
                 if (_done)
                 {

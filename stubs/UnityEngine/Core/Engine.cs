@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
 using System.Text;
 using UnityEngine.EventSystems;
 
@@ -87,8 +86,9 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-                throw;
+                // As in Unity, a failing message is logged and the frame goes on.
+                Debug.LogError(e.InnerException);
+                return;
             }
             // Start (and the others) may be coroutines, as in Unity.
             if (result is IEnumerator routine && target is MonoBehaviour script)
