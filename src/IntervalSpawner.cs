@@ -28,14 +28,6 @@ namespace Jam.ItGrows
         private void Awake()
         {
             _difficulty = GetComponent<SpawnerDifficultyTarget>();
-
-            // Swaps the bounds if entered backwards so Random.Range gets min before max.
-            if (_maxDistance < _minDistance)
-            {
-                float tmp = _maxDistance;
-                _maxDistance = _minDistance;
-                _minDistance = tmp;
-            }
         }
 
         private void Update()
