@@ -41,13 +41,13 @@ namespace Jam.ItGrows.Example
             Actions.name = "Controls";
             var player = Actions.AddActionMap("Player");
             _move = InputActionReference.Create(player.AddAction("Move"));
-            _fire = InputActionReference.Create(player.AddAction("Fire"));
-            _autoAim = InputActionReference.Create(player.AddAction("AutoAim"));
+            _fire = InputActionReference.Create(player.AddAction("Fire", InputActionType.Button));
+            _autoAim = InputActionReference.Create(player.AddAction("AutoAim", InputActionType.Button));
             _aim = InputActionReference.Create(player.AddAction("Aim"));
-            _pause = InputActionReference.Create(Actions.AddActionMap("Gameplay").AddAction("Pause"));
+            _pause = InputActionReference.Create(Actions.AddActionMap("Gameplay").AddAction("Pause", InputActionType.Button));
             var ui = Actions.AddActionMap("UI");
             ui.AddAction("Point");
-            ui.AddAction("Click");
+            ui.AddAction("Click", InputActionType.Button);
 
             Easy = Asset<DifficultyDefinition>("Easy", ("_id", "easy"), ("_displayName", "Easy"),
                 ("_enemyHpMul", 0.7f), ("_enemyDamageMul", 0.7f), ("_spawnRateMul", 0.75f),

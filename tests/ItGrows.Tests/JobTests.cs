@@ -53,8 +53,10 @@ namespace Jam.ItGrows.Tests
         public void Job03_MoveInputMovesAndLettingGoStops()
         {
             using var g = new Game();
+            // Typed in the menu, the move is held when Play enables it.
+            g.Run("move 1 0");
             g.Play();
-            g.Run("move 1 0", "wait 1");
+            g.Run("wait 1");
             Assert.InRange(PlayerPosition.x, 4.5f, 6f);
             Assert.Equal(0f, PlayerPosition.y, 3);
             g.Run("move 0 0", "wait 0.5");

@@ -382,6 +382,7 @@ namespace UnityEngine
                 throw new ArgumentOutOfRangeException(nameof(delta), "A frame cannot be negative.");
             }
             Time.Advance(delta);
+            InputSystem.InputAction.RunInitialStateChecks();
 
             // Start comes before the first FixedUpdate and Update of a behaviour, as in Unity.
             RunStarts();

@@ -1,8 +1,16 @@
 // Stand-in for the Input System's InputAction: a value the host sets, with performed and canceled callbacks.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine.InputSystem
 {
+    /// <summary>A value action checks its initial state when enabled; a button waits for a change.</summary>
+    public enum InputActionType
+    {
+        Value,
+        Button
+    }
+
     public class InputAction
     {
         /// <summary>What a callback receives: the action's value when the callback was raised.</summary>
@@ -25,9 +33,13 @@ namespace UnityEngine.InputSystem
         private Vector2 _value;
         private bool _inProgress;
 
-        public InputAction(string name = null)
+        // Value actions enabled since the last input update.
+        private static readonly List<InputAction> initialStateChecks = new List<InputAction>();
+
+        public InputAction(string name = null, InputActionType type = default)
         {
             this.name = name;
+            this.type = type;
         }
 
         public event Action<CallbackContext> performed;
@@ -35,11 +47,40 @@ namespace UnityEngine.InputSystem
 
         public string name { get; }
 
+        public InputActionType type { get; }
+
         public bool enabled { get; private set; }
 
         public void Enable()
         {
+            if (enabled)
+            {
+                return;
+            }
+
             enabled = true;
+            if (type == InputActionType.Value)
+            {
+                initialStateChecks.Add(this);
+            }
+        }
+
+        /// <summary>
+        /// The input update, before the frame's scripts: a value action enabled since the last one whose value is
+        /// already off its default raises performed, so a held stick or pointer counts without a change.
+        /// </summary>
+        internal static void RunInitialStateChecks()
+        {
+            var actions = initialStateChecks.ToArray();
+            initialStateChecks.Clear();
+            foreach (var action in actions)
+            {
+                if (action.enabled && !action._inProgress && action._value != Vector2.zero)
+                {
+                    action._inProgress = true;
+                    action.performed?.Invoke(new CallbackContext(action._value));
+                }
+            }
         }
 
         /// <summary>An action disabled while in progress is canceled first, as in the Input System.</summary>

@@ -26,9 +26,9 @@ namespace UnityEngine.InputSystem
             get { return _actions.Exists(a => a.enabled); }
         }
 
-        public InputAction AddAction(string name)
+        public InputAction AddAction(string name, InputActionType type = default)
         {
-            var action = new InputAction(name);
+            var action = new InputAction(name, type);
             _actions.Add(action);
             return action;
         }
