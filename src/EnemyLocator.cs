@@ -20,7 +20,8 @@ namespace Jam.ItGrows
 
             for (var i = 0; i < objects.Length; i++)
             {
-                if (objects[i] != null)
+                // Dying enemies stay tagged while their death effect plays; they are left out.
+                if (objects[i] != null && (!objects[i].TryGetComponent<IDamageable>(out var damageable) || damageable.IsAlive))
                 {
                     list.Add(objects[i].transform);
                 }

@@ -17,6 +17,7 @@ namespace Jam.ItGrows
         [SerializeField] private LayerMask _targetMask;
 
         private Rigidbody2D _rb;
+        private bool _hit;
 
         private void Awake()
         {
@@ -32,6 +33,10 @@ namespace Jam.ItGrows
 
         private void OnTriggerEnter2D(Collider2D other)
         {
+            // Guards against a second target touched in the same step, before Destroy takes effect.
+            if (_hit)
+                return;
+
             // Layer mask test: the bit for the other collider's layer must be set.
             if ((_targetMask.value & (1 << other.gameObject.layer)) == 0)
                 return;
@@ -40,6 +45,7 @@ namespace Jam.ItGrows
             if (!other.TryGetComponent<IDamageable>(out var damageable) || !damageable.IsAlive)
                 return;
 
+            _hit = true;
             damageable.TakeDamage(_damage);
             Destroy(gameObject);
         }

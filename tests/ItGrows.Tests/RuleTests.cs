@@ -226,6 +226,21 @@ namespace Jam.ItGrows.Tests
         }
 
         [Fact]
+        public void Shot_AimsPastDyingEnemiesAndIsSpentOnTheFirstHit()
+        {
+            using var g = new Game();
+            g.Play("Easy");
+            g.Xp(2f);
+            Spawn(g.EnemyPrefab("Charger"), new Vector2(-1.5f, 0f)).GetComponent<Health>().TakeDamage(10);
+            var first = Spawn(g.EnemyPrefab("Charger"), new Vector2(2f, 0f)).GetComponent<Health>();
+            var second = Spawn(g.EnemyPrefab("Charger"), new Vector2(2f, 0f)).GetComponent<Health>();
+            g.Run("press AutoAim", "press Fire", "release Fire");
+            Assert.Equal(new Vector2(12f, 0f), Find<Rigidbody2D>("Projectile(Clone)").linearVelocity);
+            g.Run("wait 0.3");
+            Assert.Equal(first.Max + second.Max - 1, first.Current + second.Current);
+        }
+
+        [Fact]
         public void EnemyDeathPresets_ClampLevelsAndFallBackOrRaiseBadValues()
         {
             using var g = new Game();
