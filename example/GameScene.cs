@@ -115,7 +115,7 @@ namespace Jam.ItGrows.Example
             MinePrefab = EngineHost.CreateAsset("Mine");
             MinePrefab.AddComponent<SpriteRenderer>().sprite = _sprite;
             Add<MineTrap>(MinePrefab, ("_playerMask", (LayerMask)(1 << PlayerLayer)), ("_triggerRadius", 1.2f),
-                ("_damageRadius", 2.5f), ("_maxDamage", 30), ("_timeToExplode", 6f), ("_fxPrefab", explosion.GetComponent<ExplosionFx>()));
+                ("_damageRadius", 6f), ("_maxDamage", 30), ("_timeToExplode", 6f), ("_fxPrefab", explosion.GetComponent<ExplosionFx>()));
 
             BossPrefab = MakeBoss();
         }

@@ -190,16 +190,30 @@ namespace Jam.ItGrows.Tests
         {
             using var g = new Game();
             g.Play();
-            var unlocks = Find<LevelUnlockApplier>("LevelUnlocks");
-            unlocks.OnLevelChanged(4);
-            unlocks.OnLevelChanged(5);
+            while (g.Growth.Level < 5)
+            {
+                g.Xp(0.5f);
+            }
+            // The hunters, unlocked at level 3, are sent away: this job is the pickups and mines.
+            Find<IntervalSpawner>("EnemySpawner").enabled = false;
+            foreach (var enemy in Enemies)
+            {
+                UnityEngine.Object.Destroy(enemy);
+            }
             Assert.True(g.WaitUntil(() => Shown("Mine(Clone)"), 5.1f));
             g.Run("wait 0.1");
             Assert.Contains("[sound] MineBeep", g.Sounds);
-            GameObject.Find("Mine(Clone)").transform.position = PlayerPosition + new Vector2(1.25f, 0f);
+            // Just outside the trigger circle, then walked into.
+            var body = Find<CircleCollider2D>("Player");
+            var mine = GameObject.Find("Mine(Clone)");
+            mine.transform.position = PlayerPosition + new Vector2(1.3f + body.radius * body.transform.localScale.x, 0f);
             g.Run("wait 0.1");
-            Assert.Equal(85, g.PlayerHealth.Current);
-            Assert.True(Shown("Explosion(Clone)") && !Shown("Mine(Clone)"));
+            Assert.True(mine != null);
+            g.Run("move 1 0");
+            Assert.True(g.WaitUntil(() => mine == null, 0.5f));
+            g.Run("move 0 0");
+            Assert.Equal(83, g.PlayerHealth.Current);
+            Assert.True(Shown("Explosion(Clone)"));
             Assert.Contains("[sound] Explosion", g.Sounds);
 
             Assert.True(g.WaitUntil(() => Shown("Medkit(Clone)"), 3.1f));
@@ -209,13 +223,14 @@ namespace Jam.ItGrows.Tests
             Assert.Contains("[sound] PickupHealth", g.Sounds);
             Assert.False(Shown("Medkit(Clone)"));
 
-            Assert.True(g.WaitUntil(() => Shown("Mine(Clone)"), 2.1f));
+            Assert.True(g.WaitUntil(() => Shown("Mine(Clone)"), 5.1f));
             var timed = GameObject.Find("Mine(Clone)");
+            timed.transform.position = PlayerPosition + new Vector2(3f, 0f);
             g.Run("wait 5.9");
             Assert.True(timed != null);
             g.Run("wait 0.2");
             Assert.True(timed == null);
-            Assert.Equal(100, g.PlayerHealth.Current);
+            Assert.Equal(85, g.PlayerHealth.Current);
         }
 
         [Fact]

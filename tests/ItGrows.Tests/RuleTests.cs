@@ -267,7 +267,7 @@ namespace Jam.ItGrows.Tests
 
             var changed = 0;
             g.PlayerHealth.Changed += (current, max) => changed++;
-            var edge = Spawn(g.Scene.MinePrefab, new Vector2(2.6f, 0f));
+            var edge = Spawn(g.Scene.MinePrefab, new Vector2(6.1f, 0f));
             g.Run("wait 6.1");
             Assert.True(edge == null);
             Assert.Equal(0, changed);
