@@ -317,7 +317,7 @@ namespace Jam.ItGrows.Example
             auraCollider.isTrigger = true;
             var aura = auraObject.AddComponent<BossAura>();
             var effect = Add<EnemyDeathEffect>(boss, ("_renderer", boss.GetComponent<SpriteRenderer>()), ("_presets", DeathPresets));
-            Add<EnemyDeath>(boss, ("_health", health), ("_deathEffect", effect), ("_rb", boss.GetComponent<Rigidbody2D>()),
+            Add<EnemyDeath>(boss, ("_deathEffect", effect), ("_rb", boss.GetComponent<Rigidbody2D>()),
                 ("_colliders", new Collider2D[] { boss.GetComponent<CircleCollider2D>(), auraCollider }),
                 ("_disableOnDeath", new Behaviour[] { attack, aura }));
             return Add<BossController>(boss, ("_health", health), ("_aura", aura), ("_attack", attack), ("_requiredGrowth01", 0.6f));

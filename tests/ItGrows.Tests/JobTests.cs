@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Reflection;
 using Jam.ItGrows.Progression;
@@ -279,6 +280,7 @@ namespace Jam.ItGrows.Tests
             g.Run("wait 8");
             g.Xp(4.5f);
             var enemies = Enemies;
+            var boss = GameObject.Find("Boss(Clone)");
             Assert.True(enemies.Length > 2);
             Find<Health>("Boss(Clone)").TakeDamage(6);
             Assert.Equal(0.6f, Fill("BossHealthBar"), 3);
@@ -289,11 +291,13 @@ namespace Jam.ItGrows.Tests
             Assert.False(Shown("BossHealthRoot") || Find<PlayerController2D>("Player").enabled);
             Assert.False(Find<IntervalSpawner>("EnemySpawner").enabled);
 
-            Assert.True(g.WaitUntil(() => Shown("Flash") && Find<CanvasGroup>("Flash").alpha == 1f, 2.5f));
             // Only enemies with EnemyDeath: WinSequenceController skips EnemyDeathOnDied ones (reported).
-            Assert.DoesNotContain(enemies, e => e != null && e.GetComponent<EnemyDeath>() != null);
+            Assert.True(g.WaitUntil(() => !Array.Exists(enemies, e => e != null && e != boss && e.GetComponent<EnemyDeath>() != null), 2.5f));
+            Assert.True(boss != null);
+            Assert.True(g.WaitUntil(() => Shown("Flash") && Find<CanvasGroup>("Flash").alpha == 1f, 0.5f));
             Assert.True(g.WaitUntil(() => Find<CanvasGroup>("Black").alpha == 1f, 0.5f));
             Assert.True(g.WaitUntil(() => Shown("GameOverRoot"), 1f));
+            Assert.True(boss == null);
             Assert.Contains("[music] FinalMusic", g.Sounds);
             Assert.Equal(0f, Find<CanvasGroup>("Black").alpha);
             Assert.Contains("[sound] Win", g.Sounds);
