@@ -9,7 +9,7 @@ namespace Jam.ItGrows.Example
 {
     /// <summary>
     /// The host's part: loads the scene, then plays it from typed commands, one a line, at 60
-    /// frames a second. Every command but wait is followed by one frame so its effects settle.
+    /// frames a second. Every accepted command but wait is followed by one frame so its effects settle.
     /// </summary>
     public sealed class CommandRunner
     {
@@ -79,11 +79,11 @@ namespace Jam.ItGrows.Example
                 case "aim" when words.Length == 3 && TryNumber(words[1], out x) && TryNumber(words[2], out y):
                     Action("Player", "Aim").SetValue(new Vector2(x, y));
                     return true;
-                case "press" when words.Length == 2 && PressAction(words[1]) != null:
-                    PressAction(words[1]).SetValue(true);
+                case "press" when words.Length == 2 && PressAction(words[1]) is InputAction pressed:
+                    pressed.SetValue(true);
                     return true;
-                case "release" when words.Length == 2 && PressAction(words[1]) != null:
-                    PressAction(words[1]).SetValue(false);
+                case "release" when words.Length == 2 && PressAction(words[1]) is InputAction released:
+                    released.SetValue(false);
                     return true;
                 case "wait" when words.Length == 2 && TryNumber(words[1], out x) && x >= 0f:
                     var frames = (int)Math.Round(x * 60.0);
