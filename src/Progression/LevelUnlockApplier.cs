@@ -23,6 +23,8 @@ namespace Jam.ItGrows.Progression
         [SerializeField] private Behaviour _medkitSpawner;
         [SerializeField] private Behaviour _mineSpawner;
 
+        private int _lastLevel;
+
         private void Awake()
         {
             if (_unlocks == null)
@@ -55,6 +57,15 @@ namespace Jam.ItGrows.Progression
 
         public void OnLevelChanged(int level)
         {
+            // One large gain reports only the final level, so the levels it passed are applied
+            // first, in order.
+            if (_lastLevel > 0 && level > _lastLevel + 1)
+            {
+                OnLevelChanged(level - 1);
+            }
+
+            _lastLevel = level;
+
             if (!_unlocks.TryGet(level, out var entry))
             {
                 return; // нет записи — ничего не делаем

@@ -102,13 +102,12 @@ namespace Jam.ItGrows.Tests
             g.Xp(2f);
             Assert.True(Find<IntervalSpawner>("EnemySpawner").enabled);
             Assert.False(Find<IntervalSpawner>("MedkitSpawner").enabled);
-            g.Xp(2f);
+            g.Xp(5f); // one gain from level 3 to 5 applies level 4's entry too
             Assert.True(Find<IntervalSpawner>("MedkitSpawner").enabled);
             g.Run("aim 1800 540", "press Fire", "release Fire");
             Assert.Equal("2 / 3", Text("AmmoText"));
             g.Run("wait 1.1");
             Assert.Equal("3 / 3", Text("AmmoText"));
-            g.Xp(2f);
             Assert.True(Find<IntervalSpawner>("MineSpawner").enabled);
             Assert.Equal("Mines! Keep away from the beeping", Text("UnlockToastText"));
         }
