@@ -19,6 +19,8 @@ namespace Jam.ItGrows
         [SerializeField, Range(0f, 1f)] private float _sfxVolume = 1f;
         [SerializeField, Range(0f, 1f)] private float _musicVolume = 0.6f;
 
+        private float _musicClipVolume = 1f;
+
         public static AudioManager Instance { get; private set; }
 
         public float MasterVolume => _masterVolume;
@@ -88,9 +90,8 @@ namespace Jam.ItGrows
             _musicSource.clip = clip;
             _musicSource.loop = true;
             _musicSource.Play();
-            // The music volume setting is overwritten by the argument, so the default of 1 resets
-            // any earlier value.
-            _musicVolume = Mathf.Clamp01(volume);
+            // The argument is the clip's own volume, as an SFX entry's is; the music setting stays.
+            _musicClipVolume = Mathf.Clamp01(volume);
             ApplyVolumes();
         }
 
@@ -117,8 +118,8 @@ namespace Jam.ItGrows
         {
             if (_musicSource != null)
             {
-                // Example: master 1 and music 0.6 give a source volume of 0.6.
-                _musicSource.volume = _masterVolume * _musicVolume;
+                // Example: master 1, music 0.6 and clip 1 give a source volume of 0.6.
+                _musicSource.volume = _masterVolume * _musicVolume * _musicClipVolume;
             }
         }
     }

@@ -285,6 +285,14 @@ namespace Jam.ItGrows
                 yield break;
             }
 
+            // The flash layer is already at 0 and black still covers the screen, so it is
+            // released first.
+            if (_flashGroup != null)
+            {
+                _flashGroup.blocksRaycasts = false;
+                _flashGroup.interactable = false;
+            }
+
             // With a zero duration the scene is revealed instantly and input is unblocked at once.
             if (_revealFadeOut <= 0f)
             {

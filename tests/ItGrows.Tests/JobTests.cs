@@ -274,6 +274,7 @@ namespace Jam.ItGrows.Tests
         {
             using var g = new Game();
             g.Play();
+            g.Run("press Pause", "release Pause", "slide MusicVolume 0.3", "click Resume");
             g.Xp(2f);
             g.Xp(2f);
             g.Run("wait 8");
@@ -299,6 +300,8 @@ namespace Jam.ItGrows.Tests
             Assert.True(boss == null);
             Assert.Contains("[music] FinalMusic", g.Sounds);
             Assert.Equal(0f, Find<CanvasGroup>("Black").alpha);
+            Assert.False(Find<CanvasGroup>("Flash").blocksRaycasts || Find<CanvasGroup>("Black").blocksRaycasts);
+            Assert.Equal(0.3f, AudioManager.Instance.MusicVolume);
             Assert.Contains("[sound] Win", g.Sounds);
             Assert.Contains("ОТЧЁТ ОБ ЭКСПЕРИМЕНТЕ", Text("Title"));
             Assert.Contains("КРИТИЧЕСКИЙ РОСТ", Text("Subtitle"));
