@@ -184,7 +184,7 @@ namespace Jam.ItGrows
                 return da.CompareTo(db);
             });
 
-            var maxObscuranDelay = 0f;
+            var maxDelay = 0f;
 
             for (var i = 0; i < sortedEnemies.Count; i++)
             {
@@ -198,7 +198,7 @@ namespace Jam.ItGrows
                 // Example: with the range 0.2 to 1.6, each enemy dies at a random moment in that
                 // window.
                 var delay = Random.Range(_minEnemyDelay, _maxEnemyDelay);
-                maxObscuranDelay = Mathf.Max(maxObscuranDelay, delay);
+                maxDelay = Mathf.Max(maxDelay, delay);
                 enemyDeath.ForceDie(delay);
             }
 
@@ -210,14 +210,14 @@ namespace Jam.ItGrows
                 {
                     // The boss always explodes last, for example 1.5 + 0.25 = 1.75 s after the max
                     // enemy delay of 1.5 s.
-                    var d = maxObscuranDelay + _bossExtraDelay;
-                    maxObscuranDelay = Mathf.Max(maxObscuranDelay, d);
+                    var d = maxDelay + _bossExtraDelay;
+                    maxDelay = Mathf.Max(maxDelay, d);
                     bossDeath.ForceDie(d);
                 }
             }
 
             // An extra 0.2 s is added after the last detonation before the flash starts.
-            return maxObscuranDelay + 0.2f;
+            return maxDelay + 0.2f;
         }
 
         private IEnumerator FlashAndBlackout()
