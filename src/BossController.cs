@@ -89,8 +89,8 @@ namespace Jam.ItGrows
 
             var dir = (Vector2)(_growth.transform.position - transform.position);
             // Zero when the boss sits on the player, so velocity never gets a NaN from normalizing
-            // a zero vector. Despite the name this holds a unit direction, not a distance.
-            var dist = dir.sqrMagnitude > 0.0001f ? dir.normalized : Vector2.zero;
+            // a zero vector.
+            var direction = dir.sqrMagnitude > 0.0001f ? dir.normalized : Vector2.zero;
 
             if (_phase == BossPhase.Passive)
             {
@@ -104,11 +104,11 @@ namespace Jam.ItGrows
                 }
 
                 _rb.linearVelocity =
-                    Time.time <= _approachEndTime ? dist * _passiveApproachSpeed : Vector2.zero;
+                    Time.time <= _approachEndTime ? direction * _passiveApproachSpeed : Vector2.zero;
             }
             else
             {
-                _rb.linearVelocity = dist * _awakenedSpeed;
+                _rb.linearVelocity = direction * _awakenedSpeed;
             }
         }
 
